@@ -70,6 +70,7 @@ namespace Zenvomex
 			this.List.Size = new System.Drawing.Size(184, 238);
 			this.List.TabIndex = 0;
 			this.List.SelectedIndexChanged += new System.EventHandler(this.SkillsList_SelectedIndexChanged);
+			this.List.DoubleClick += new System.EventHandler(this.List_DoubleClick);
 			// 
 			// Description
 			// 
@@ -112,6 +113,11 @@ namespace Zenvomex
 
 		private void SkillsList_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+		}
+
+		private void List_DoubleClick(object sender, System.EventArgs e)
+		{
+			DialogResult = DialogResult.OK;
 		}
 
 		private void SkillsDescription_Click(object sender, System.EventArgs e)

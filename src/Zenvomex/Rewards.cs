@@ -362,10 +362,11 @@ using System.Windows.Forms;
 		private void RewardDelete_Click(object sender, System.EventArgs e)	{
 			int index = RewardsList.SelectedIndex;
 			if (index>=0 && index<CEditor.mG.mRewardCount) {
-				// The last reward is moved into the deleted slot, so order is not kept. Deleting
-				// the last one copies it onto itself.
+				// The last reward is moved into the deleted slot, so order is not kept, and the
+				// freed last slot gets a CReward of its own so no two slots share one.
 				CEditor.mG.mRewards[index] = CEditor.mG.mRewards[CEditor.mG.mRewardCount-1];
 				CEditor.mG.mRewardCount--;
+				CEditor.mG.mRewards[CEditor.mG.mRewardCount] = new CReward();
 			}
 			// Refilling clears the selection, so the following call blanks the fields.
 			FillRewardsList();

@@ -619,7 +619,7 @@ namespace Zenvomex
 		{
 			InitializeComponent();
 
-			// Binding goes through the string properties below, which parse with Convert.ToInt32.
+			// Binding goes through the string properties below, which parse with CUtils.atoi.
 			// Per the dialog's note, 0 means match the player's army size, and 1 to 3 pick small,
 			// medium or large.
 			SkirmishText0.DataBindings.Add("Text",this,"Skirmish0");
@@ -751,9 +751,9 @@ namespace Zenvomex
 
 			set
 			{
-				// Convert.ToInt32 gives 0 for a null string and throws FormatException for
-				// non-numeric text.
-				mSkirmishData0 = Convert.ToInt32(value);
+				// CUtils.atoi gives 0 for an empty or non-numeric field, so a mistyped flag
+				// reads as 0 rather than blocking the dialog.
+				mSkirmishData0 = CUtils.atoi(value);
 			}
 		}
 
@@ -766,7 +766,7 @@ namespace Zenvomex
 
 			set
 			{
-				mSkirmishData1 = Convert.ToInt32(value);
+				mSkirmishData1 = CUtils.atoi(value);
 			}
 		}
 

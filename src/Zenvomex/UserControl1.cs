@@ -19,6 +19,11 @@ namespace Zenvomex
         /// </summary>
         private System.ComponentModel.Container components = null;
 
+        public UserControl1()
+        {
+            InitializeComponent();
+        }
+
         protected override void Dispose( bool disposing )
         {
             if( disposing )
@@ -680,7 +685,7 @@ namespace Zenvomex
 				CEditor.mTooltip.SetToolTip( this, tooltip);
 			}
 
-			Invalidate(null);
+			Invalidate();
 		}
 
 		private void UserControl1_Resize_Layout(object sender, System.Windows.Forms.LayoutEventArgs e)
