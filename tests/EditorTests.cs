@@ -70,6 +70,9 @@ public class EditorTests
 			// Cancel keeps the map that was loaded.
 			Drive.Answer<TextEntryBox>(() => Drive.Menu(editor, "&File", "&Load Map..."), box => Drive.Click(box, "Cancel"));
 			Assert.Same(map, CEditor.mBattleMap);
+
+			Drive.Menu(editor, "&File", "E&xit");
+			Assert.True(editor.IsDisposed);
 		}
 	}
 
