@@ -62,6 +62,16 @@ public class MapEditingTests
 			// A click on empty ground clears the selection.
 			Drive.Click(editor, MouseButtons.Left, 300, 300);
 			Assert.False(archers.mWaypoints[0].mSelected);
+
+			// With both selected, as Ctrl+click leaves them, each right click gives both a
+			// waypoint and keeps them selected; one in the border is kept inside it.
+			swordsmen.mWaypoints[0].mSelected = archers.mWaypoints[0].mSelected = true;
+			Drive.Click(editor, MouseButtons.Right, 64 + 8 * 20 + 3, 64 + 8 * 20 + 3);
+			Drive.Click(editor, MouseButtons.Right, 20, 20);
+			Assert.True(swordsmen.mWaypoints[0].mSelected && archers.mWaypoints[0].mSelected);
+			Assert.Equal(3, swordsmen.mWaypoints.Length);
+			Assert.Equal(4, archers.mWaypoints.Length);
+			Assert.Equal(new Point(64, 64), new Point(archers.mWaypoints[3].mX, archers.mWaypoints[3].mY));
 		}
 	}
 

@@ -348,8 +348,6 @@ namespace Zenvomex
 
 		private void menuRewards_Click(object sender, System.EventArgs e)
 		{
-			// The dialog's Enter event does not fire when it opens, so its list is filled here.
-			mRewardsDialog.Rewards_Activated(this, e);
 			mRewardsDialog.ShowDialog(this);
 		}
 

@@ -272,7 +272,7 @@ using System.Windows.Forms;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Fixed3D;
             this.Name = "Rewards";
             this.Text = "Rewards";
-            this.Enter += new System.EventHandler(this.Rewards_Activated);
+            this.VisibleChanged += new System.EventHandler(this.Rewards_Activated);
             this.ResumeLayout(false);
 
         }
@@ -347,7 +347,8 @@ using System.Windows.Forms;
 		}
 
 		/// <summary>
-		/// This is wired to the form's Enter event, so the list is rebuilt each time.
+		/// This is wired to the form's VisibleChanged event, so the list is rebuilt each time the
+		/// dialog opens.
 		/// </summary>
 		public void Rewards_Activated(object sender, System.EventArgs e) {
 			FillRewardsList();

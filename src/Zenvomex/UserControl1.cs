@@ -247,6 +247,7 @@ namespace Zenvomex
 							deployforsidepen.Width = 3;
 
 							e.Graphics.DrawPolygon(  deployforsidepen, Points);
+							deployforsidepen.Dispose();
 						}
 						else if	(CEditor.mSquadList[p].mSide==0)
 						{
@@ -254,6 +255,7 @@ namespace Zenvomex
 							deployforsidepen.Width = 3;
 
 							e.Graphics.DrawPolygon(  deployforsidepen, Points);
+							deployforsidepen.Dispose();
 						}
 					}
 				}
@@ -327,6 +329,14 @@ namespace Zenvomex
 				Font	font	= new Font("Arial", 16);
 				SolidBrush	solidBrush	= new SolidBrush(Color.Black);
 				e.Graphics.DrawString( "Enemy Side: "+CEditor.mG.mScenarioDialog.GetEnemySide(), font, solidBrush, 0, 0);
+
+				font.Dispose();
+				solidBrush.Dispose();
+				redbrush.Dispose();
+				whitebrush.Dispose();
+				deploysidebrush.Dispose();
+				deploybrush.Dispose();
+				blackpen.Dispose();
 			}
         }
 
@@ -407,10 +417,10 @@ namespace Zenvomex
 					y	= Convert.ToInt32(y/mScale);
 					x	-= 64;
 					y	-= 64;
-					// Map pixels to tile indices; IsValidTile below rejects clicks outside the
-					// grid.
-					x	/= 8;
-					y	/= 8;
+					// Map pixels to tile indices, rounded down so that clicks left of or above the
+					// grid give negative tiles; IsValidTile below rejects clicks outside the grid.
+					x	= (int)Math.Floor(x/8.0);
+					y	= (int)Math.Floor(y/8.0);
 
 					if	(CEditor.IsValidTile( x,y)==false)	return;
 
@@ -441,14 +451,15 @@ namespace Zenvomex
 
 					for	(i=0;i<CEditor.mSquadList.GetLength(0);i++)
 					{
-						// A right click appends a waypoint, snapped to the clicked tile, to every
-						// squad whose first waypoint is selected.
+						// A right click appends a waypoint, snapped to the clicked tile and kept
+						// inside the border by Limit, to every squad whose first waypoint is selected.
 						if	((CEditor.mSquadList[i].mWaypoints[0].mSelected==true)&&(CEditor.mSquadList[i].AddWaypoint()==true))
 						{
 							int	s	= CEditor.mSquadList[i].mWaypoints.GetLength(0);
 							s--;
 							CEditor.mSquadList[i].mWaypoints[s].mX	= x*8 + 64;
 							CEditor.mSquadList[i].mWaypoints[s].mY	= y*8 + 64;
+							Limit( ref CEditor.mSquadList[i].mWaypoints[s],CEditor.mSquadList[i].mMen);
 						}
 					}
 				}
@@ -464,8 +475,8 @@ namespace Zenvomex
 					y	= Convert.ToInt32(y/mScale);
 					x	-= 64;
 					y	-= 64;
-					x	/= 8;
-					y	/= 8;
+					x	= (int)Math.Floor(x/8.0);
+					y	= (int)Math.Floor(y/8.0);
 
 					if	(CEditor.IsValidTile( x,y)==false)	return;
 
@@ -544,9 +555,9 @@ namespace Zenvomex
 
 		private void UserControl1_MouseUp(object sender, MouseEventArgs e)
 		{
-			// A click without a drag and without Ctrl leaves only the clicked waypoint selected; a
-			// miss clears every selection.
-			if	((mDragging==false)&&(CEditor.IsKeyDown((int)Keys.ControlKey)==false))
+			// A left click without a drag and without Ctrl leaves only the clicked waypoint selected;
+			// a miss clears every selection. A right click keeps the selection.
+			if	((e.Button==MouseButtons.Left)&&(mDragging==false)&&(CEditor.IsKeyDown((int)Keys.ControlKey)==false))
 			{
 				for	(int i=0;i<CEditor.mSquadList.GetLength(0);i++)
 				{
@@ -670,8 +681,8 @@ namespace Zenvomex
 
 			x	-= 64;
 			y	-= 64;
-			x	/= 8;
-			y	/= 8;
+			x	= (int)Math.Floor(x/8.0);
+			y	= (int)Math.Floor(y/8.0);
 
 			if	((x>=0)&&(y>=0)&&(x<CEditor.GetOrderTileWidth())&&(y<CEditor.GetOrderTileHeight()))
 			{
