@@ -16,9 +16,10 @@ public class CTGA
 
 	public CTGA( string filename)
 	{
+		FileStream	f			= null;
 		try
 		{
-			FileStream	f			= new FileStream( filename, FileMode.Open, FileAccess.Read);
+			f					= new FileStream( filename, FileMode.Open, FileAccess.Read);
 			BinaryReader br			= new BinaryReader( f);
 			byte [] fileDescription	= new byte [18];
 
@@ -108,6 +109,10 @@ public class CTGA
 		catch
 		{
 			MessageBox.Show("Failed to load TGA:"+filename,"Error",MessageBoxButtons.OK,MessageBoxIcon.Warning);
+		}
+		finally
+		{
+			if	(f!=null)	f.Close();
 		}
 	}
 }

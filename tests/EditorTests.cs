@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
 using Xunit;
 using Zenvomex;
 
@@ -43,7 +45,29 @@ public class EditorTests
 
 			Assert.Equal(new Size(32, 32), archers.icon.mBitmap.Size);
 			Assert.Equal(Color.FromArgb(40, 120, 40), archers.icon.mBitmap.GetPixel(31, 0));
+
+			// The icon's file is closed once read.
+			new CTGA("DATA\\UI\\TEXTURES\\ICONS\\ARCHERS.TGA");
+			new FileStream("DATA\\UI\\TEXTURES\\ICONS\\ARCHERS.TGA", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
 		}
+	}
+
+	[Fact]
+	public void ParserReadsHexValuesAndReportsAFileItCannotOpen()
+	{
+		CParserFileChunk chunk = new CParserFileChunk("FLAGS");
+		chunk.AddLine("MASK 1f", 0);
+		uint mask = 0;
+		Assert.True(chunk.GetHex("MASK", ref mask));
+		Assert.Equal(0x1Fu, mask);
+
+		string shown = null;
+		Drive.Answer<Form>(() => new CParserFile("DATA\\NONE.TXT"), box =>
+		{
+			shown = box.Text;
+			box.Close();
+		});
+		Assert.Equal("Error", shown);
 	}
 
 	[Fact]
@@ -84,6 +108,10 @@ public class EditorTests
 			Assert.Equal("Hill Archers", CEditor.mStringStore.GetString("IDS_SQUADNAME2"));
 			Assert.Equal("Swordsmen of the Vale", CEditor.mStringStore.GetString("ids_squadname1"));
 			Assert.Equal("<Unknown: IDS_NONE>", CEditor.mStringStore.GetString("ids_none"));
+
+			// Each text file is closed once read.
+			new CStringStore();
+			new FileStream("DATA\\TEXT\\TEXT0.TXT", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
 		}
 	}
 }

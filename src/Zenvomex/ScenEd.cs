@@ -155,9 +155,10 @@ namespace Zenvomex
 			}
 
 
+			StreamReader r = null;
 			try
 			{
-				StreamReader r = new StreamReader("DATA\\SQUADS.CSV");
+				r = new StreamReader("DATA\\SQUADS.CSV");
 
 				String line;
 				String[] oldtokens;
@@ -294,13 +295,15 @@ namespace Zenvomex
 					// Each data row produces one template, whether or not it has a NAME column.
 					mSquadCount++;
 				}
-
-				r.Close();
 			}
 			catch
 			{
 				MessageBox.Show("Failed to load the Squad file", "Error", 
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+			finally
+			{
+				if (r!=null)	r.Close();
 			}
 
 
@@ -315,9 +318,10 @@ namespace Zenvomex
 		{
 			mFormations = new TFormation[MAX_FORMATIONS];
 
+			StreamReader r = null;
 			try
 			{
-				StreamReader r = new StreamReader("DATA\\FORMATIONS.CSV");
+				r = new StreamReader("DATA\\FORMATIONS.CSV");
 
 				String			line;
 				String[]		tokens;
@@ -367,8 +371,6 @@ namespace Zenvomex
 						}
 					}
 				}
-
-				r.Close();
 			}
 			catch (System.Exception ex)
 			{
@@ -376,6 +378,10 @@ namespace Zenvomex
 				MessageBox.Show("Failed to load the Formations file", "Error", 
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}		
+			finally
+			{
+				if (r!=null)	r.Close();
+			}
 		}
 
 
@@ -481,11 +487,12 @@ namespace Zenvomex
 				mBonus[i].replaces		= new int[CSideData.MAX_BONUS_REQUIREMENTS];
 			}
 
+			StreamReader r = null;
 			try
 			{
 				int	n;
 
-				StreamReader r = new StreamReader("DATA\\SKILLS.CSV");
+				r = new StreamReader("DATA\\SKILLS.CSV");
 
 				line = CUtils.GetLine(r);
 
@@ -542,14 +549,16 @@ namespace Zenvomex
 					}
 				}
 
-				r.Close();
-
 				mBonusCount = b+1;
 			}
 			catch
 			{
 				MessageBox.Show("Failed to load the the skills file", "Error", 
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+			finally
+			{
+				if (r!=null)	r.Close();
 			}
 		}
 
@@ -1251,6 +1260,10 @@ namespace Zenvomex
 			{
 				MessageBox.Show("Failed to load strings file", "Error", 
 						MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			}
+			finally
+			{
+				r.Close();
 			}
 		}
 

@@ -129,7 +129,7 @@ namespace Zenvomex {
 	    public bool GetHex(string tag, ref uint value ) {
 		    string line	= FindLine(tag);
 		    if(line!=null) {
-			    value	= Convert.ToUInt32(line);
+			    value	= Convert.ToUInt32(line, 16);
 			    return true;
 		    }
 		    return false;
@@ -189,9 +189,10 @@ namespace Zenvomex {
     		mChunks = new ArrayList();
 
 		    // open the file and start parsing
+		    FileStream file = null;
 		    try {
 			    string line;
-			    FileStream file = new FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+			    file = new FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 			    StreamReader reader = new StreamReader(file);
 			    while ((line=CUtils.GetLine(reader)) != null) {
 				    string chunkHeader;
@@ -204,9 +205,13 @@ namespace Zenvomex {
 					    current.AddLine(line, 0);
 				    }
 			    }
-			    reader.Close();
 	    	}
-		    catch {}
+		    catch {
+			    MessageBox.Show("Failed to load "+filename, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+		    }
+		    finally {
+			    if (file!=null) file.Close();
+		    }
 	    }
         private string IsChunkHeader(string line) {
 		    // All leading '[' and trailing ']' are stripped, so "[[A]]" names chunk "A"; the name
@@ -229,8 +234,7 @@ namespace Zenvomex {
         public CParserFileChunk GetChunk(string tag) {
 
 		    for (int i=0; i<mChunks.Count; i++) {
-                // Only the query is upper-cased, so a header written in lower case in the file is
-                // never found here.
+                // Lines are read upper-cased, so a header matches whatever its case in the file.
                 if (tag.ToUpper()== ((CParserFileChunk)mChunks[i]).Name() ) {
                     return ((CParserFileChunk)mChunks[i]);
                 }
@@ -284,9 +288,10 @@ public class CPalettePCX {
     public CPalettePCX(string filename) {
         mHeader = new CPCXHeader();
 
+        FileStream file = null;
         try {
             // open the file and start parsing
-            FileStream file = new FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+            file = new FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             BinaryReader reader= new BinaryReader(file);
             // Fields are read in file order, 128 bytes in all, and the image data starts right
             // after them.
@@ -391,13 +396,13 @@ public class CPalettePCX {
                 MessageBox.Show("PCX is not a paletted file:"+filename, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                 throw new FileNotFoundException();
             }
-
-            reader.Close();
-            file.Close();
         }
         catch {
             MessageBox.Show("Failed to load PCX file "+filename, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
             throw new FileNotFoundException();
+        }
+        finally {
+            if (file!=null) file.Close();
         }
     }
 }

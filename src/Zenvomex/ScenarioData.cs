@@ -89,8 +89,8 @@ using System.Windows.Forms;
 		public void SetEnemySide(string s) {
 			if (s==null) return;
 			for (int i=0; i<EnemySideList.Items.Count; i++) {
-				// Headers keep their file case, so only upper-case headers can match. The last
-				// match wins, and no match leaves the selection as it was.
+				// Headers are read upper-cased, so any case matches. The last match wins, and no
+				// match leaves the selection as it was.
 				if ((string)EnemySideList.Items[i]==s.ToUpper()) {
 					EnemySideList.SelectedIndex = i;
 				}
@@ -100,7 +100,7 @@ using System.Windows.Forms;
 		private void LoadData()
 		{
 			// The path is relative to the working directory, and each chunk header is one side. A
-			// missing file leaves the list empty with nothing selected.
+			// missing file is reported and leaves the list empty with nothing selected.
 			CParserFile data = new CParserFile("DATA\\SIDES.TXT");
 
 			{
