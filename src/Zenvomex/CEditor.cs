@@ -19,11 +19,7 @@ namespace Zenvomex
 		public static CSquad[]		mSquadList;
 		public static bool			mShowDeploy;
 
-		/// <summary>
-		/// Both names are used by callers for the running editor.
-		/// </summary>
 		public static CEditor		mInstance;
-		public static CEditor		mG;
 
 		public bool					mSkirmishMap;
 		public CReward[]			mRewards;
@@ -53,7 +49,6 @@ namespace Zenvomex
 		public CEditor()
 		{
 			mInstance		= this;
-			mG				= this;
 
 			mSideData		= new CSideData();
 			mStringStore	= new CStringStore();

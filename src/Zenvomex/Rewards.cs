@@ -300,7 +300,7 @@ using System.Windows.Forms;
 		private void FillRewardsList() {
 			RewardsList.Items.Clear();
 			// Items are labelled with their index, 0 to count-1. Clearing drops the selection.
-			for (int i=0; i<CEditor.mG.mRewardCount; i++) {
+			for (int i=0; i<CEditor.mInstance.mRewardCount; i++) {
 				RewardsList.Items.Add(Convert.ToString(i));
 			}
 		}
@@ -317,21 +317,21 @@ using System.Windows.Forms;
 			RewardSkill.Text	= "";
 			RewardCard.Text		= "";
 			int index = RewardsList.SelectedIndex;
-			if (index>=0 && index<CEditor.mG.mRewardCount) {
-				RewardGold.Text				= Convert.ToString(CEditor.mG.mRewards[index].mGold);
-				RewardWeapon.Text			= Convert.ToString(CEditor.mG.mRewards[index].mWeaponMask);
-				RewardShield.Text			= Convert.ToString(CEditor.mG.mRewards[index].mShieldMask);
-				RewardUpgrade.Text			= Convert.ToString(CEditor.mG.mRewards[index].mUpgradeMask);
-				RewardStringID.Text			= Convert.ToString(CEditor.mG.mRewards[index].mStringID);
-				RewardCard.Text				= CEditor.mG.mRewards[index].mCardString;
+			if (index>=0 && index<CEditor.mInstance.mRewardCount) {
+				RewardGold.Text				= Convert.ToString(CEditor.mInstance.mRewards[index].mGold);
+				RewardWeapon.Text			= Convert.ToString(CEditor.mInstance.mRewards[index].mWeaponMask);
+				RewardShield.Text			= Convert.ToString(CEditor.mInstance.mRewards[index].mShieldMask);
+				RewardUpgrade.Text			= Convert.ToString(CEditor.mInstance.mRewards[index].mUpgradeMask);
+				RewardStringID.Text			= Convert.ToString(CEditor.mInstance.mRewards[index].mStringID);
+				RewardCard.Text				= CEditor.mInstance.mRewards[index].mCardString;
 				string s			= "";
-				s					= CEditor.mG.mRewards[index].mSkillString;
+				s					= CEditor.mInstance.mRewards[index].mSkillString;
 				if (s.Length==0) {
 					s = "<No Skill>";
 				}
 				RewardSkill.Text	= s;
-				RewardOnWin.Checked	= CEditor.mG.mRewards[index].mOnWin==1 ? true : false;
-				RewardOnce.Checked	= CEditor.mG.mRewards[index].mOnce==1 ? true : false;
+				RewardOnWin.Checked	= CEditor.mInstance.mRewards[index].mOnWin==1 ? true : false;
+				RewardOnce.Checked	= CEditor.mInstance.mRewards[index].mOnce==1 ? true : false;
 			}
 			mNoChange = false;
 		}
@@ -339,8 +339,8 @@ using System.Windows.Forms;
 		private void RewardAdd_Click(object sender, System.EventArgs e)	{
 			// At most four rewards. Adding only raises the count, so the new entry shows whatever
 			// its slot already holds.
-			if (CEditor.mG.mRewardCount<4) {
-				CEditor.mG.mRewardCount++;				// add to the end
+			if (CEditor.mInstance.mRewardCount<4) {
+				CEditor.mInstance.mRewardCount++;				// add to the end
 				FillRewardsList();
 				Refresh();
 			}
@@ -362,12 +362,12 @@ using System.Windows.Forms;
 
 		private void RewardDelete_Click(object sender, System.EventArgs e)	{
 			int index = RewardsList.SelectedIndex;
-			if (index>=0 && index<CEditor.mG.mRewardCount) {
+			if (index>=0 && index<CEditor.mInstance.mRewardCount) {
 				// The last reward is moved into the deleted slot, so order is not kept, and the
 				// freed last slot gets a CReward of its own so no two slots share one.
-				CEditor.mG.mRewards[index] = CEditor.mG.mRewards[CEditor.mG.mRewardCount-1];
-				CEditor.mG.mRewardCount--;
-				CEditor.mG.mRewards[CEditor.mG.mRewardCount] = new CReward();
+				CEditor.mInstance.mRewards[index] = CEditor.mInstance.mRewards[CEditor.mInstance.mRewardCount-1];
+				CEditor.mInstance.mRewardCount--;
+				CEditor.mInstance.mRewards[CEditor.mInstance.mRewardCount] = new CReward();
 			}
 			// Refilling clears the selection, so the following call blanks the fields.
 			FillRewardsList();
@@ -375,7 +375,7 @@ using System.Windows.Forms;
 		}
 
 		private void RewardSkill_Click(object sender, System.EventArgs e) {
-			CEditor.mG.SelectRewardSkill();
+			CEditor.mInstance.SelectRewardSkill();
 			// This reloads the fields so the button shows the reward's skill after selection.
 			RewardsList_SelectedIndexChanged(sender, e);
 		}
@@ -387,20 +387,20 @@ using System.Windows.Forms;
 		private void RewardValueChanged(object sender, System.EventArgs e) {
 			if (!mNoChange) {
 				int index = RewardsList.SelectedIndex;
-				if (index>=0 && index<CEditor.mG.mRewardCount) {
-					CEditor.mG.mRewards[index].mGold		= CUtils.atoi(RewardGold.Text);
-					CEditor.mG.mRewards[index].mWeaponMask	= CUtils.atoi(RewardWeapon.Text);
-					CEditor.mG.mRewards[index].mUpgradeMask	= CUtils.atoi(RewardUpgrade.Text);
-					CEditor.mG.mRewards[index].mShieldMask	= CUtils.atoi(RewardShield.Text);
-					CEditor.mG.mRewards[index].mStringID	= CUtils.atoi(RewardStringID.Text);
-					CEditor.mG.mRewards[index].mCardString	= RewardCard.Text;
-					CEditor.mG.mRewards[index].mOnWin		= 0;
+				if (index>=0 && index<CEditor.mInstance.mRewardCount) {
+					CEditor.mInstance.mRewards[index].mGold		= CUtils.atoi(RewardGold.Text);
+					CEditor.mInstance.mRewards[index].mWeaponMask	= CUtils.atoi(RewardWeapon.Text);
+					CEditor.mInstance.mRewards[index].mUpgradeMask	= CUtils.atoi(RewardUpgrade.Text);
+					CEditor.mInstance.mRewards[index].mShieldMask	= CUtils.atoi(RewardShield.Text);
+					CEditor.mInstance.mRewards[index].mStringID	= CUtils.atoi(RewardStringID.Text);
+					CEditor.mInstance.mRewards[index].mCardString	= RewardCard.Text;
+					CEditor.mInstance.mRewards[index].mOnWin		= 0;
 					if (RewardOnWin.Checked) {
-						CEditor.mG.mRewards[index].mOnWin	= 1;
+						CEditor.mInstance.mRewards[index].mOnWin	= 1;
 					}
-					CEditor.mG.mRewards[index].mOnce		= 0;
+					CEditor.mInstance.mRewards[index].mOnce		= 0;
 					if (RewardOnce.Checked) {
-						CEditor.mG.mRewards[index].mOnce	= 1;
+						CEditor.mInstance.mRewards[index].mOnce	= 1;
 					}
 				}
 			}

@@ -328,7 +328,7 @@ namespace Zenvomex
 
 				Font	font	= new Font("Arial", 16);
 				SolidBrush	solidBrush	= new SolidBrush(Color.Black);
-				e.Graphics.DrawString( "Enemy Side: "+CEditor.mG.mScenarioDialog.GetEnemySide(), font, solidBrush, 0, 0);
+				e.Graphics.DrawString( "Enemy Side: "+CEditor.mInstance.mScenarioDialog.GetEnemySide(), font, solidBrush, 0, 0);
 
 				font.Dispose();
 				solidBrush.Dispose();
