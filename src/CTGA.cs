@@ -24,11 +24,11 @@ public class CTGA
 			byte [] fileDescription	= new byte [18];
 
 			// Image Descriptor
-			int     Channels;
-			bool	TopToBottom		= true;
+			int     BitsPerPixel;
+			bool	BottomToTop		= true;
 
 			fileDescription		= br.ReadBytes(18);
-			Channels			= fileDescription[16];
+			BitsPerPixel		= fileDescription[16];
 			// Header fields are little-endian 16-bit values, so a width of 640 is stored as bytes
 			// 128 and 2 (128 + 256*2).
 			int width			= fileDescription[ 12] + 256 * fileDescription[ 13];
@@ -37,7 +37,7 @@ public class CTGA
 			// default is cleared.
 			if ((fileDescription[17] & 0x20)!=0)
 			{
-				TopToBottom =false;
+				BottomToTop =false;
 			}
 
 			// Read in the bitmap (first of all generic RGB images, so no decompression is done)
@@ -55,7 +55,7 @@ public class CTGA
 				ChangeY = 1;
 				// Rows stored bottom-up are written from the last bitmap row upward, so the first
 				// row read lands at height-1.
-				if (TopToBottom)
+				if (BottomToTop)
 				{
 					Start = height - 1;
 					End = -1;
@@ -66,7 +66,7 @@ public class CTGA
 					for (x = 0; x < width; x++)
 					{
 						// 32 Bit Image
-						if (Channels == 32)
+						if (BitsPerPixel == 32)
 						{
 							b = br.ReadByte();
 							g = br.ReadByte();
@@ -74,14 +74,14 @@ public class CTGA
 							br.ReadByte();
 						}
 						// 24 Bit Image
-						else if (Channels == 24)
+						else if (BitsPerPixel == 24)
 						{
 							b = br.ReadByte();
 							g = br.ReadByte();
 							r = br.ReadByte();
 						}
 						// 15 or 16 Bit Image
-						else if	((Channels == 16) || (Channels == 15))
+						else if	((BitsPerPixel == 16) || (BitsPerPixel == 15))
 						{
 							ushort RGB16;
 							RGB16	= br.ReadUInt16();

@@ -69,7 +69,7 @@ namespace Zenvomex
 			this.List.Name = "List";
 			this.List.Size = new System.Drawing.Size(184, 238);
 			this.List.TabIndex = 0;
-			this.List.SelectedIndexChanged += new System.EventHandler(this.SkillsList_SelectedIndexChanged);
+			this.List.SelectedIndexChanged += new System.EventHandler(this.List_SelectedIndexChanged);
 			this.List.DoubleClick += new System.EventHandler(this.List_DoubleClick);
 			// 
 			// Description
@@ -79,7 +79,7 @@ namespace Zenvomex
 			this.Description.Size = new System.Drawing.Size(184, 64);
 			this.Description.TabIndex = 1;
 			this.Description.Text = "Desc.";
-			this.Description.Click += new System.EventHandler(this.SkillsDescription_Click);
+			this.Description.Click += new System.EventHandler(this.Description_Click);
 			// 
 			// PickOK
 			// 
@@ -111,7 +111,7 @@ namespace Zenvomex
 		}
 		#endregion
 
-		private void SkillsList_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void List_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 		}
 
@@ -120,7 +120,7 @@ namespace Zenvomex
 			DialogResult = DialogResult.OK;
 		}
 
-		private void SkillsDescription_Click(object sender, System.EventArgs e)
+		private void Description_Click(object sender, System.EventArgs e)
 		{
 		}
 

@@ -272,7 +272,7 @@ using System.Windows.Forms;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Fixed3D;
             this.Name = "Rewards";
             this.Text = "Rewards";
-            this.VisibleChanged += new System.EventHandler(this.Rewards_Activated);
+            this.VisibleChanged += new System.EventHandler(this.Rewards_VisibleChanged);
             this.ResumeLayout(false);
 
         }
@@ -350,7 +350,7 @@ using System.Windows.Forms;
 		/// This is wired to the form's VisibleChanged event, so the list is rebuilt each time the
 		/// dialog opens.
 		/// </summary>
-		public void Rewards_Activated(object sender, System.EventArgs e) {
+		public void Rewards_VisibleChanged(object sender, System.EventArgs e) {
 			FillRewardsList();
 		}
 

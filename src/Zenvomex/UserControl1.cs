@@ -69,7 +69,7 @@ namespace Zenvomex
 				SolidBrush	whitebrush	= new SolidBrush(Color.White);
 				SolidBrush	deploysidebrush	= new SolidBrush(Color.Magenta);
 				SolidBrush	deploybrush	= new SolidBrush(Color.Red);
-				Pen			blackpen	= new Pen(Color.DarkBlue);
+				Pen			gridpen	= new Pen(Color.DarkBlue);
 				Rectangle	rst			= new Rectangle();
 				Rectangle	rsst		= new Rectangle();
 				RectangleF	desR		= new RectangleF();
@@ -96,7 +96,7 @@ namespace Zenvomex
 				rst.Y		= Convert.ToInt32(64*mScale);
 				rst.Width	= Convert.ToInt32( mScale*(CEditor.mBattleMap.mWidth - 128));
 				rst.Height	= Convert.ToInt32(mScale*(CEditor.mBattleMap.mHeight - 128));
-				e.Graphics.DrawRectangle( blackpen, rst);
+				e.Graphics.DrawRectangle( gridpen, rst);
 				int		x,y;
 				for	(y=0;y<CEditor.GetOrderTileHeight();y++)
 				{
@@ -111,7 +111,7 @@ namespace Zenvomex
 					B.Y	+=64;
 					A.Y	*=mScale;
 					B.Y	*=mScale;
-					e.Graphics.DrawLine( blackpen, A,B);
+					e.Graphics.DrawLine( gridpen, A,B);
 				}
 
 				for	(x=0;x<CEditor.GetOrderTileWidth();x++)
@@ -127,7 +127,7 @@ namespace Zenvomex
 					B.X	+=64;
 					A.X	*=mScale;
 					B.X	*=mScale;
-					e.Graphics.DrawLine( blackpen, A,B);
+					e.Graphics.DrawLine( gridpen, A,B);
 				}
 
 				PointF A1 = new PointF();
@@ -336,7 +336,7 @@ namespace Zenvomex
 				whitebrush.Dispose();
 				deploysidebrush.Dispose();
 				deploybrush.Dispose();
-				blackpen.Dispose();
+				gridpen.Dispose();
 			}
         }
 
