@@ -21,7 +21,7 @@ public class CTGA
 		{
 			f					= new FileStream( filename, FileMode.Open, FileAccess.Read);
 			BinaryReader br			= new BinaryReader( f);
-			byte [] fileDescription	= new byte [18];
+			byte [] fileDescription;
 
 			// Image Descriptor
 			int     BitsPerPixel;

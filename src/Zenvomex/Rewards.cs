@@ -324,8 +324,7 @@ using System.Windows.Forms;
 				RewardUpgrade.Text			= Convert.ToString(CEditor.mInstance.mRewards[index].mUpgradeMask);
 				RewardStringID.Text			= Convert.ToString(CEditor.mInstance.mRewards[index].mStringID);
 				RewardCard.Text				= CEditor.mInstance.mRewards[index].mCardString;
-				string s			= "";
-				s					= CEditor.mInstance.mRewards[index].mSkillString;
+				string s			= CEditor.mInstance.mRewards[index].mSkillString;
 				if (s.Length==0) {
 					s = "<No Skill>";
 				}
@@ -356,8 +355,7 @@ using System.Windows.Forms;
 
 		public int GetCurrentReward() {
 			// This is -1 when nothing is selected.
-			int index = RewardsList.SelectedIndex;
-			return index;
+			return RewardsList.SelectedIndex;
 		}
 
 		private void RewardDelete_Click(object sender, System.EventArgs e)	{

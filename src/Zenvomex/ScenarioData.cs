@@ -1,5 +1,4 @@
 namespace Zenvomex {
-using Zenvomex;
 using System;
 using System.Drawing;
 using System.ComponentModel;

@@ -66,7 +66,6 @@ namespace Zenvomex
 			if	((CEditor.mBattleMap!=null)&&(CEditor.mBattleMap.mPCX!=null)&&(CEditor.mBattleMap.mPCX.mBitmap!=null))
 			{
 				SolidBrush	redbrush	= new SolidBrush(Color.DarkRed);
-				SolidBrush	whitebrush	= new SolidBrush(Color.White);
 				SolidBrush	deploysidebrush	= new SolidBrush(Color.Magenta);
 				SolidBrush	deploybrush	= new SolidBrush(Color.Red);
 				Pen			gridpen	= new Pen(Color.DarkBlue);
@@ -174,8 +173,7 @@ namespace Zenvomex
 							D1.X		= x + (v-0)*mScale;
 							D1.Y		= y + (8-v)*mScale;
 
-							PointF[] myPoints	= { A1, B1, C, D1};
-							PointF[] Points		= myPoints;
+							PointF[] Points		= { A1, B1, C, D1 };
 
 							e.Graphics.FillPolygon( redbrush, Points);
 						}
@@ -220,8 +218,7 @@ namespace Zenvomex
 						D1.X	+= -(centre.X*sin-centre.Y*cos);
 
 
-						PointF[] myPoints	= { A1, B1, C, D1 };
-						PointF[] Points		= myPoints;
+						PointF[] Points		= { A1, B1, C, D1 };
 
 						e.Graphics.FillPolygon( redbrush, Points);
 
@@ -235,8 +232,7 @@ namespace Zenvomex
 							srcR.Width	= CEditor.mSideData.mSquads[CEditor.mSquadList[p].mSquadType].icon.mBitmap.Width/2;
 							srcR.Height	= CEditor.mSideData.mSquads[CEditor.mSquadList[p].mSquadType].icon.mBitmap.Height/2;
 	
-							PointF[] myPoints1	= { A1, B1, D1 };
-							PointF[] LevelDests		= myPoints1;
+							PointF[] LevelDests	= { A1, B1, D1 };
 
 							e.Graphics.DrawImage( CEditor.mSideData.mSquads[CEditor.mSquadList[p].mSquadType].icon.mBitmap, LevelDests, srcR, GraphicsUnit.Pixel);
 						}
@@ -313,8 +309,7 @@ namespace Zenvomex
 							D1.X		*= mScale;
 							D1.Y		*= mScale;
 
-							PointF[] myPoints	= { A1, B1, C, D1 };
-							PointF[] Points		= myPoints;
+							PointF[] Points		= { A1, B1, C, D1 };
 
 							// Value 1 marks one side's zone and 2 the other's; 0 is drawn as
 							// nothing.
@@ -333,7 +328,6 @@ namespace Zenvomex
 				font.Dispose();
 				solidBrush.Dispose();
 				redbrush.Dispose();
-				whitebrush.Dispose();
 				deploysidebrush.Dispose();
 				deploybrush.Dispose();
 				gridpen.Dispose();
@@ -539,8 +533,8 @@ namespace Zenvomex
 			// kept, e.g. 800x600 client for a 1600x1000 map gives min(0.5, 0.6) = 0.5.
 			if	((CEditor.mBattleMap!=null)&&(CEditor.mBattleMap.mWidth!=0)&&(CEditor.mBattleMap.mHeight!=0))
 			{
-				scaleX	= (float)ClientSize.Width / (float)CEditor.mBattleMap.mWidth;
-				scaleY	= (float)ClientSize.Height / (float)CEditor.mBattleMap.mHeight;
+				scaleX	= (float)ClientSize.Width / CEditor.mBattleMap.mWidth;
+				scaleY	= (float)ClientSize.Height / CEditor.mBattleMap.mHeight;
 
 
 				if	(scaleY<scaleX)	scaleX	= scaleY;
