@@ -128,8 +128,8 @@ namespace Zenvomex
 			addon.file  = "";
 			addon.name  = "";
 
-			 mAddonCount = new int[2];
-			 mAddons	 = new TAddon[2,MAX_ARENA_ADDONS];
+			 mAddonCount = new int[(int)EAddons.eatMaxArenaAddons];
+			 mAddons	 = new TAddon[(int)EAddons.eatMaxArenaAddons,MAX_ARENA_ADDONS];
 
 			// Formations, skills and the weapon and shield lists must be loaded before SQUADS.CSV
 			// is parsed, because its FORMATION, WEAPON, SHIELD and DEFAULTBONUSES columns are
@@ -137,20 +137,20 @@ namespace Zenvomex
 			LoadFormations();
 			LoadBonuses();
 
-			ReadAddons(0, "DATA\\WEAPONS.TXT");
-			ReadAddons(1, "DATA\\SHIELDS.TXT");
+			ReadAddons((int)EAddons.eatWeapon, "DATA\\WEAPONS.TXT");
+			ReadAddons((int)EAddons.eatShield, "DATA\\SHIELDS.TXT");
 			 
 			mSquads = new TSquadTemplate[MAX_SQUAD_TEMPLATES];
 
 			for (int sq = 0 ; sq < CSideData.MAX_SQUAD_TEMPLATES ; sq++)
 			{
-				// 32 is above every formation index, so the first FORMATION column always lowers
-				// it. The default ends up as the lowest-numbered formation listed. A squad with no
-				// FORMATION column keeps 32.
-				mSquads[sq].defaultFormation = 32;
+				// MAX_FORMATIONS is above every formation index, so the first FORMATION column
+				// always lowers it. The default ends up as the lowest-numbered formation listed. A
+				// squad with no FORMATION column keeps MAX_FORMATIONS.
+				mSquads[sq].defaultFormation = MAX_FORMATIONS;
 				mSquads[sq].men				 = 48;
 
-				mSquads[sq].allowedAddons	 = new byte[2,CSideData.MAX_ARENA_ADDONS];
+				mSquads[sq].allowedAddons	 = new byte[(int)EAddons.eatMaxArenaAddons,CSideData.MAX_ARENA_ADDONS];
 				mSquads[sq].defaultBonuses	 = new int[MAX_BONUS_LEVELS];
 			}
 
@@ -234,9 +234,9 @@ namespace Zenvomex
 							if (tokens[t][0]=='*')
 								tokens[t] = tokens[t].Substring(1);
 
-							if (FindAddon(0,tokens[t],ref addon)==true)
+							if (FindAddon((int)EAddons.eatWeapon,tokens[t],ref addon)==true)
 							{
-								mSquads[mSquadCount].allowedAddons[0,addon.index] = 1;
+								mSquads[mSquadCount].allowedAddons[(int)EAddons.eatWeapon,addon.index] = 1;
 							}
 							else
 							{
@@ -250,9 +250,9 @@ namespace Zenvomex
 							if (tokens[t][0]=='*')
 								tokens[t] = tokens[t].Substring(1);
 
-							if (FindAddon(1,tokens[t],ref addon)==true)
+							if (FindAddon((int)EAddons.eatShield,tokens[t],ref addon)==true)
 							{
-								mSquads[mSquadCount].allowedAddons[1,addon.index] = 1;
+								mSquads[mSquadCount].allowedAddons[(int)EAddons.eatShield,addon.index] = 1;
 							}
 							else
 							{
@@ -481,8 +481,8 @@ namespace Zenvomex
 
 			for (int i=0 ; i<MAX_ARENA_BONUSES ; i++)
 			{
-				// One slot per entry of sBonusFileTags, which holds 61 tags.
-				mBonus[i].bonuses		= new int[61];
+				// One slot per entry of sBonusFileTags.
+				mBonus[i].bonuses		= new int[(int)EBonus.eNumberOfBonusTags];
 				mBonus[i].required		= new int[CSideData.MAX_BONUS_REQUIREMENTS];
 				mBonus[i].replaces		= new int[CSideData.MAX_BONUS_REQUIREMENTS];
 			}
@@ -543,7 +543,7 @@ namespace Zenvomex
 							// tag, to 1.
 							if (det.GetLength(0)==2)
 							{
-								mBonus[b].bonuses[0] = 1;
+								mBonus[b].bonuses[(int)EBonus.eBonus] = 1;
 							}
 						}
 					}
@@ -920,7 +920,7 @@ namespace Zenvomex
 
 			mDeployed		= false;
 
-			mAddons			= new int[2];
+			mAddons			= new int[(int)EAddons.eatMaxArenaAddons];
 		}
 
 
@@ -988,7 +988,7 @@ namespace Zenvomex
 
 			mMen		= squad.mMen;
 
-			for (int a=0 ; a<2 ; a++)
+			for (int a=0 ; a<(int)EAddons.eatMaxArenaAddons ; a++)
 			{
 				mAddons[a] = squad.mAddons[a];
 			}
